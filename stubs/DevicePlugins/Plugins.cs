@@ -1,0 +1,31 @@
+// Stand-ins for the maker's 28 device plugins, which can't be had: each is the shared stand-in
+// base (IXVEFENPluginInterfaces.DevicePluginStandIn) with its device name, in the namespace FenvaRia's PluginManager names.
+
+namespace RF_SWITCH { public class PluginSwitch : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginSwitch() : base("RF_SWITCH") { } } }
+namespace DEVICE_BRTL33 { public class PluginBRTL33 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRTL33() : base("BRTL33") { } } }
+namespace DEVICE_BRPL25 { public class PluginBRPL25 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRPL25() : base("BRPL25") { } } }
+namespace DEVICE_BRTL44 { public class PluginBRTL44 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRTL44() : base("BRTL44") { } } }
+namespace DEVICE_BRTS28 { public class PluginBRTS28 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRTS28() : base("BRTS28") { } } }
+namespace DEVICE_BRTM21 { public class PluginBRTM21 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRTM21() : base("BRTM21") { } } }
+namespace DEVICE_BRTF22 { public class PluginBRTF22 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRTF22() : base("BRTF22") { } } }
+namespace DEVICE_BRTM39 { public class PluginBRTM39 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRTM39() : base("BRTM39") { } } }
+namespace DEVICE_BRTM24 { public class PluginBRTM24 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRTM24() : base("BRTM24") { } } }
+namespace DEVICE_DDAS { public class PluginDDAS : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginDDAS() : base("DDAS") { } } }
+namespace DEVICE_BRTS31 { public class PluginBRTS31 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRTS31() : base("BRTS31") { } } }
+namespace DEVICE_BRNL13 { public class PluginBRNL13 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRNL13() : base("BRNL13") { } } }
+namespace DEVICE_BRTL32 { public class PluginBRTL32 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRTL32() : base("BRTL32") { } } }
+namespace DEVICE_BRMF55 { public class PluginBRMF55 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRMF55() : base("BRMF55") { } } }
+namespace DEVICE_BRSC10 { public class PluginBRSC10 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRSC10() : base("BRSC10") { } } }
+namespace DEVICE_BRTL38 { public class PluginBRTL38 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRTL38() : base("BRTL38") { } } }
+namespace DEVICE_BRMF47 { public class PluginBRMF47 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRMF47() : base("BRMF47") { } } }
+namespace DEVICE_BRNL38 { public class PluginBRNL38 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRNL38() : base("BRNL38") { } } }
+namespace DEVICE_BRPL38 { public class PluginBRPL38 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRPL38() : base("BRPL38") { } } }
+namespace DEVICE_BRMF38 { public class PluginBRMF38 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRMF38() : base("BRMF38") { } } }
+namespace DEVICE_BRDF38 { public class PluginBRDF38 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRDF38() : base("BRDF38") { } } }
+namespace DEVICE_BRTM19V2 { public class PluginBRTM19 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRTM19() : base("BRTM19V2") { } } }
+namespace DEVICE_BRTM19V1 { public class PluginBRTM19V1 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRTM19V1() : base("BRTM19V1") { } } }
+namespace DEVICE_BRTM27 { public class PluginBRTM27 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRTM27() : base("BRTM27") { } } }
+namespace DEVICE_KFM { public class PluginKFM : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginKFM() : base("KFM") { } } }
+namespace OPTICAL_SLAVE { public class PluginOpticalSlave : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginOpticalSlave() : base("OPTICAL_SLAVE") { } } }
+namespace DEVICE_BRSD10 { public class PluginBRSD10 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRSD10() : base("BRSD10") { } } }
+namespace DEVICE_BRVF12 { public class PluginBRVF12 : IXVEFENPluginInterfaces.DevicePluginStandIn { public PluginBRVF12() : base("BRVF12") { } } }
