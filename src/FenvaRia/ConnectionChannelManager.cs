@@ -1,4 +1,5 @@
 using IXVEFENCommunicationInterfaces;
+using TCPChannel = IXVEFENCommunicationInterfaces.TCPChannel;
 using System.Collections.Generic;
 
 namespace FenvaRia

@@ -19,7 +19,6 @@ namespace FenvaRia
     using System.Windows;
     using System.Collections.Concurrent;
 
-    using CommonHelpers.UsbInterface;
     using CommonDeviceModules.Translate;
 
     public class VisualData : NormalNotify
