@@ -79,6 +79,7 @@ namespace FenvaRia
                     if (a.ToUpper().Contains(CLISwitches._configSwitch))
                     {
                         _maindata.DataVisual.AddCliParameter(a.ToUpper(), "");
+                        _maindata.DataVisual.ProcessArgConfig(a);
                     }
 
                     if (a.ToUpper().Contains(CLISwitches._compensationModeSwitch))

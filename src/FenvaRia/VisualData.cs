@@ -266,6 +266,8 @@ namespace FenvaRia
             DisplayView.CurrentLanguage = (Language)selectedIndex;
 
             DisplayView.ApplyTransation();
+            NmsData.CurrentLanguage = (Language)selectedIndex;
+            NmsData.ApplyTransation();
         }
         /// <summary>
         /// A device index with no entry in _supportDic enables every channel. REVERSETCPIP and USB
@@ -807,6 +809,7 @@ namespace FenvaRia
                     case ModemMode:
                         {
                             string phoneNumber = GetParameter(data, "MODEMPHONENUMBER");
+                            this.PhoneNumber = phoneNumber;
                             break;
                         }
                     case TCPMode:
@@ -1285,6 +1288,7 @@ namespace FenvaRia
             allChannels.Add(CommunicationChannels.TCPIP);
             allChannels.Add(CommunicationChannels.UDP);
             allChannels.Add(CommunicationChannels.USB);
+            allChannels.Add(CommunicationChannels.NMSTCP);
             // "ANY" lists every channel, so choosing it leaves all six entries of ChannelMask
             // enabled.
             var any = new SupportedDevice(anyDevice, allChannels);
@@ -1331,6 +1335,7 @@ namespace FenvaRia
             var namelist = bestOrderedDevices.Where(x => x.DeviceName.Length > 3).Select(x => x.DeviceName).ToList();
 
             this._nmsData = new NMSConnectionViewModel(namelist);
+            this._nmsData.Translate = this.Translator.GetDisplayNameFromMainModuleDictionary;
         }
 
         public string GetSelectedDevice()

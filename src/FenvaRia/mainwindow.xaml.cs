@@ -30,6 +30,10 @@ namespace FenvaRia
             _dm = ProgMain.MainData;
             DataContext = _dm;
             GetVersion();
+            if (_dm.DataVisual.RecoveryMode == Visibility.Visible || _dm.DataVisual.ForceIp == Visibility.Visible)
+            {
+                WarningFactoryMode();
+            }
         }
 
         private void GetVersion()
@@ -110,11 +114,21 @@ namespace FenvaRia
 
         private async void GetRecovery_Click(object sender, RoutedEventArgs e)
         {
-
+            (sender as Button).IsEnabled = false;
+            SetRecBox.Text = await GetRecoveryData();
+            (sender as Button).IsEnabled = true;
         }
 
         private async void SetRecovery_Click(object sender, RoutedEventArgs e)
         {
+            (sender as Button).IsEnabled = false;
+            stateLabel.Content = "In progress...";
+            string recoveryarray = SetRecBox.Text;
+
+            bool succ = await SetRecoveryData(recoveryarray);
+
+            stateLabel.Content = succ ? "SUCCESS" : "FAIL";
+            (sender as Button).IsEnabled = true;
         }
 
         /// <summary>
@@ -156,6 +170,7 @@ namespace FenvaRia
 
         private void CopyClicpBoard_Click(object sender, RoutedEventArgs e)
         {
+            Clipboard.SetText(SetRecBox.Text);
         }
 
         private void Main_KeyDown(object sender, KeyEventArgs e)
@@ -179,8 +194,7 @@ namespace FenvaRia
 
             bool succ = await AutoRecovery(devicetype, deviceserial);
 
-            // A false result shows "DONE", not "FAIL".
-            stateLabel.Content = succ ? "SUCCESS" : "DONE";
+            stateLabel.Content = succ ? "SUCCESS" : "FAIL";
             (sender as Button).IsEnabled = true;
         }
 
