@@ -64,16 +64,7 @@ namespace IXVEFENPluginInterfaces
         /// <summary>1 when the type of DEVICEDATA, or else the NMS target type, fits this device.</summary>
         public int GetCompatibility(Dictionary<string, string> parameters)
         {
-            string type = null;
-            if (parameters.TryGetValue(DeviceData, out string devicedata))
-            {
-                type = devicedata?.Split(':')[0];
-            }
-            else
-            {
-                parameters.TryGetValue(ChannelTCPSNMP.TargetDeviceType, out type);
-            }
-            return Fits(type) ? 1 : 0;
+            return Fits(Named(parameters, 0, ChannelTCPSNMP.TargetDeviceType)) ? 1 : 0;
         }
 
         public bool StartPlugin(IConnection connection, Func<Dictionary<string, string>, ISubModule> getSubModule, Action<Action> passToUI, List<IDetectMessage> detectMessages)
@@ -140,20 +131,27 @@ namespace IXVEFENPluginInterfaces
             return !string.IsNullOrEmpty(deviceType) && _deviceName.Contains(deviceType);
         }
 
-        /// <summary>The serial from DEVICEDATA=TYPE:SERIAL, or else the NMS target serial.</summary>
         private string Serial()
         {
-            var parameters = _connection?.GetConnectionParameters();
+            return Named(_connection?.GetConnectionParameters(), 1, ChannelTCPSNMP.TargetDeviceSerial) ?? string.Empty;
+        }
+
+        /// <summary>
+        /// A part of DEVICEDATA=TYPE:SERIAL (0 the type, 1 the serial), or else the NMS target's
+        /// value under nmsKey; null when the parameters hold neither.
+        /// </summary>
+        private static string Named(Dictionary<string, string> parameters, int part, string nmsKey)
+        {
             if (parameters == null)
             {
-                return string.Empty;
+                return null;
             }
             if (parameters.TryGetValue(DeviceData, out string devicedata))
             {
                 var parts = devicedata?.Split(':');
-                return parts?.Length > 1 ? parts[1] : string.Empty;
+                return parts?.Length > part ? parts[part] : null;
             }
-            return parameters.TryGetValue(ChannelTCPSNMP.TargetDeviceSerial, out string serial) ? serial ?? string.Empty : string.Empty;
+            return parameters.TryGetValue(nmsKey, out string value) ? value : null;
         }
 
         /// <summary>Asks the connection for DEVICEDATA and keeps its type part.</summary>
