@@ -212,14 +212,18 @@ namespace FenvaRia
 
         private bool DetectWork()
         {
-            // A TCP SNMP link skips message polling: the plugin is chosen from the connection
-            // parameters and started directly.
+            // A TCP SNMP link skips message polling when a plugin is chosen from the connection
+            // parameters: it is started directly. Otherwise the messages are polled.
             if(_actconnection is ChannelTCPSNMP)
             {
-                StopDetect();
                 IPlugin plugin = GetPlugin(_actconnection.GetConnectionParameters(), CommunicationChannels.NMSTCP);
-                ProgMain.MainData.StartPlugin(plugin, null);
-                plugin.GetDetectMessage(CommunicationChannels.NMSTCP, _actconnection.GetConnectionParameters(), out List<IDetectMessage> detectors);
+                if (plugin != null)
+                {
+                    StopDetect();
+                    ProgMain.MainData.StartPlugin(plugin, null);
+                    plugin.GetDetectMessage(CommunicationChannels.NMSTCP, _actconnection.GetConnectionParameters(), out List<IDetectMessage> detectors);
+                    return true;
+                }
             }
             List<object> resultmessages = new List<object>();
             if (_detectmessages != null && _actconnection != null)

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using FenvaRia;
+using System.Threading;
 using IXVEFENCommunicationInterfaces;
+using IXVEFENCommunicationInterfaces.TCPChannel;
 using Xunit;
 
 namespace FenvaRia.Tests
@@ -31,6 +33,26 @@ namespace FenvaRia.Tests
 
                 Assert.False(detector.StartDetect(channels, CommunicationChannels.SNMPV2, parameters, manager.AvailablePlugins, "NOSUCH"));
                 Assert.Null(detector.DetectMessages);
+            }
+            finally
+            {
+                detector.StopDetect();
+            }
+        }
+
+        [Fact]
+        public void NmsSearchWhoseTargetFitsNoPluginKeepsPolling()
+        {
+            var manager = new PluginManager();
+            manager.LoadStaticPlugins();
+            var secondCycle = new ManualResetEventSlim();
+            var detector = new DirectDeviceDetector((cycles, o) => { if (cycles >= 2) secondCycle.Set(); });
+            // Neither DEVICEDATA nor a target type: no plugin is chosen from the parameters.
+            var parameters = new Dictionary<string, string> { { ChannelTCPSNMP.AddressIP, "127.0.0.1" }, { ChannelTCPSNMP.Port, "5100" } };
+            try
+            {
+                Assert.True(detector.StartDetect(new ConnectionChannelManager(), CommunicationChannels.TCPIP, parameters, manager.AvailablePlugins, "ANY"));
+                Assert.True(secondCycle.Wait(5000));
             }
             finally
             {
