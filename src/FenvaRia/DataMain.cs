@@ -93,9 +93,10 @@ namespace FenvaRia
             customMessages = null;
             string errmsg = string.Empty;
             string msgtype = string.Empty;
-            if (IXVEFENPluginManager.CurrentPlugin != null)
+            IPlugin plugin = IXVEFENPluginManager.CurrentPlugin;
+            if (plugin != null)
             {
-                bool state = IXVEFENPluginManager.CurrentPlugin.ParameterStateValid(out Dictionary<ParameterState, bool> reports);
+                bool state = plugin.ParameterStateValid(out Dictionary<ParameterState, bool> reports);
                 if (!state)
                 {
                     customMessages = new List<Tuple<string, string>>();
@@ -192,9 +193,10 @@ namespace FenvaRia
         private void WatchWork()
         {
             // workloop only for periodic execution in background
-            if (IXVEFENPluginManager.CurrentPlugin != null)
+            IPlugin plugin = IXVEFENPluginManager.CurrentPlugin;
+            if (plugin != null)
             {
-                PluginState result = IXVEFENPluginManager.CurrentPlugin.GetPluginState();
+                PluginState result = plugin.GetPluginState();
                 switch (result)
                 {
                     case PluginState.INITIAL:
@@ -337,9 +339,10 @@ namespace FenvaRia
         /// </summary>
         public bool StopPlugin()
         {
-            if (IXVEFENPluginManager.CurrentPlugin != null)
+            IPlugin plugin = IXVEFENPluginManager.CurrentPlugin;
+            if (plugin != null)
             {
-                IXVEFENPluginManager.CurrentPlugin.StopPlugin();
+                plugin.StopPlugin();
                 IXVEFENPluginManager.CurrentPlugin = null;
                 DataVisual.ScreenIndex = 0;
                 if (DataVisual.SelectedLanguage == (int)IXVEFENPluginInterfaces.Language.Hungarian)
