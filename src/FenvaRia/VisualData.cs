@@ -886,7 +886,7 @@ namespace FenvaRia
                     channelsettings.Add("SERIALPORTNAME", AvailablePorts.Count - 1 >= selIndex ? AvailablePorts.ElementAt(selIndex) : String.Empty);
                     // Unlike the port index, the baud rate index is not clamped. It must be 0 or 1
                     // for the two rates added in the constructor. SERIALBAUDRATE with an unlisted
-                    // rate sets it to -1.
+                    // rate sets it to 0.
                     channelsettings.Add("SERIALBAUDRATE", AvailableBaudRates[SelectedBaudrateIndex]);
                     //Force ConnectionIP to localhost
                     if (detectAuthMode)
@@ -1402,7 +1402,7 @@ namespace FenvaRia
                     case "SERIALBAUDRATE":
                     {
                         //Serial browte
-                        this.SelectedBaudrateIndex = this.AvailableBaudRates.IndexOf(settingPair[1]);
+                        this.SelectedBaudrateIndex = this.AvailableBaudRates.IndexOf(settingPair[1]) < 0 ? 0 : this.AvailableBaudRates.IndexOf(settingPair[1]);
                         break;
                     }
                     case "IP":
@@ -1415,9 +1415,9 @@ namespace FenvaRia
                     {
                         //SNMPv2 community read
                         this.SNMPReadCommunity = settingPair[1];
-                        // PasswordOne is written by both READCOMMUNITY and SNMPPRIV, and whichever
+                        // PasswordOne is written by both READCOMMUNITY and SNMPAUTH, and whichever
                         // argument comes later wins. PasswordTwo behaves the same way with
-                        // WRITECOMMUNITY and SNMPAUTH.
+                        // WRITECOMMUNITY and SNMPPRIV.
                         this.PasswordOne = settingPair[1];
                         break;
                     }
@@ -1470,13 +1470,13 @@ namespace FenvaRia
                     case "SNMPPRIV":
                     {
                         this.PrivKey = settingPair[1];
-                        this.PasswordOne = settingPair[1];
+                        this.PasswordTwo = settingPair[1];
                         break;
                     }
                     case "SNMPAUTH":
                     {
                         this.AuthKey = settingPair[1];
-                        this.PasswordTwo = settingPair[1];
+                        this.PasswordOne = settingPair[1];
                         break;
                     }
                     case "SNMPAUTHPROT":
