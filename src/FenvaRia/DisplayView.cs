@@ -517,7 +517,7 @@ namespace FenvaRia
             _securityParameters = new CommandField(Config, null, "---");
             _fieldList.Add(_securityParameters);
 
-            Config = new CommandFieldConfig().SetNameID("DotNet").SetDisplayName("Security parameters");
+            Config = new CommandFieldConfig().SetNameID("DotNet").SetDisplayName("Detected dotNet version: {0}");
             _dotNet = new CommandField(Config, null, "---");
             _fieldList.Add(_dotNet);
 
