@@ -67,7 +67,7 @@ namespace FenvaRia
         {
             if (_actconnection != null)
             {
-                return _actconnection?.Close() ?? false;
+                return _actconnection.Close();
             }
             return true;
         }
@@ -76,12 +76,12 @@ namespace FenvaRia
         {
             if (_actconnection != null)
             {
-                return _actconnection?.IsConnected() ?? false;
+                return _actconnection.IsConnected();
             }
             return false;
         }
 
-        private bool CreateSerialConnetion(Dictionary<string, string> connectionparameters)
+        private bool CreateSerialConnection(Dictionary<string, string> connectionparameters)
         {
             CloseConnection();
             IConnection connection = new ChannelSerial();

@@ -21,7 +21,7 @@ namespace FenvaRia
 
         private PluginManager _bhepluginmanager;
         private DirectDeviceDetector _predetector;
-        private ConnectionChannelManager _channelhanler;
+        private ConnectionChannelManager _channelhandler;
         private VisualData _datavisual;
 
         public DataMain()
@@ -32,8 +32,8 @@ namespace FenvaRia
             _waitfor = new AutoResetEvent(true);
 
             _bhepluginmanager = new PluginManager();
-            _predetector = new DirectDeviceDetector(new DirectDeviceDetector.DetectorReport(DetectorReport));
-            _channelhanler = new ConnectionChannelManager();
+            _predetector = new DirectDeviceDetector(DetectorReport);
+            _channelhandler = new ConnectionChannelManager();
             _datavisual = new VisualData();
             StartWatch();
             _testdata = new V3UsersData();
@@ -69,7 +69,7 @@ namespace FenvaRia
         {
             get
             {
-                return _channelhanler;
+                return _channelhandler;
             }
         }
 
@@ -151,7 +151,7 @@ namespace FenvaRia
             {
                 StopDetect();
                 // A Hungarian lookup that returns nothing falls back to the English constant.
-                if (DataVisual.SelectedLanguage == (int)IXVEFENPluginInterfaces.Language.Hungarian)
+                if (DataVisual.SelectedLanguage == (int)Language.Hungarian)
                 {
                     string detval = DataVisual.Translator.GetDisplayNameFromMainModuleDictionary(nameof(DirectDeviceDetector.StateTimeout), Language.Hungarian);
                     DataVisual.DetectState = !string.IsNullOrEmpty(detval) ? detval : DirectDeviceDetector.StateTimeout;
@@ -164,7 +164,7 @@ namespace FenvaRia
             else
             {
                 DataVisual.DetectCycles = cycles;
-                if(DataVisual.SelectedLanguage == (int)IXVEFENPluginInterfaces.Language.Hungarian)
+                if(DataVisual.SelectedLanguage == (int)Language.Hungarian)
                 {
                     string detval = DataVisual.Translator.GetDisplayNameFromMainModuleDictionary(nameof(DirectDeviceDetector.StateDetect), Language.Hungarian);
                     DataVisual.DetectState = !string.IsNullOrEmpty(detval) ? detval : DirectDeviceDetector.StateDetect;
@@ -241,7 +241,7 @@ namespace FenvaRia
             StopWatch();
             _watchdog = new BackgroundWorker();
             _watchdog.WorkerSupportsCancellation = true;
-            _watchdog.DoWork += new DoWorkEventHandler(WatchCycle);
+            _watchdog.DoWork += WatchCycle;
             _watchdog.RunWorkerAsync();
         }
 
@@ -300,35 +300,35 @@ namespace FenvaRia
         /// them. This method is also called from the detector's worker thread, so the control is
         /// built through ProgMain.PassToUI.
         /// </summary>
-        public bool StartPlugin(IXVEFENPluginInterfaces.IPlugin plugin, List<IDetectMessage> detectMessages)
+        public bool StartPlugin(IPlugin plugin, List<IDetectMessage> detectMessages)
         {
             StopPlugin();
             if (plugin != null)
             {
                 IXVEFENPluginManager.CurrentPlugin = plugin;
-                if (plugin is IXVEFENPluginInterfaces.ITranslatable)
+                if (plugin is ITranslatable translatable)
                 {
-                    (plugin as IXVEFENPluginInterfaces.ITranslatable).CurrentLanguage = (IXVEFENPluginInterfaces.Language)DataVisual.SelectedLanguage;
+                    translatable.CurrentLanguage = (Language)DataVisual.SelectedLanguage;
                 }
-                if (plugin is IXVEFENPluginInterfaces.IRefreshOnRequest)
+                if (plugin is IRefreshOnRequest refreshable)
                 {
-                    (plugin as IXVEFENPluginInterfaces.IRefreshOnRequest).RefreshOnReqest = DataVisual.RefreshOnRequest;
+                    refreshable.RefreshOnReqest = DataVisual.RefreshOnRequest;
                 }
                 plugin.StartPlugin(ChannelHandler.ActConnection, IXVEFENPluginManager.GetSubModule, ProgMain.PassToUI, detectMessages);
-                ProgMain.PassToUI(new Action(() =>
+                ProgMain.PassToUI(() =>
                 {
                     try
                     {
                         DataVisual.ActControl = null;
-                        DataVisual.ActControl = (plugin.GetMainControl());
-                        ((System.Windows.FrameworkElement)DataVisual.ActControl).DataContext = (plugin);
+                        DataVisual.ActControl = plugin.GetMainControl();
+                        DataVisual.ActControl.DataContext = plugin;
                         DataVisual.ScreenIndex = 1;
                     }
                     catch (Exception ex)
                     {
                         System.Windows.MessageBox.Show($"UI ex:{ex.Message}");
                     }
-                }));
+                });
             }
             return false;
         }
@@ -345,7 +345,7 @@ namespace FenvaRia
                 plugin.StopPlugin();
                 IXVEFENPluginManager.CurrentPlugin = null;
                 DataVisual.ScreenIndex = 0;
-                if (DataVisual.SelectedLanguage == (int)IXVEFENPluginInterfaces.Language.Hungarian)
+                if (DataVisual.SelectedLanguage == (int)Language.Hungarian)
                 {
                     string detval = DataVisual.Translator.GetDisplayNameFromMainModuleDictionary("StateDeviceLost", Language.Hungarian);
                     DataVisual.DetectState = !string.IsNullOrEmpty(detval) ? detval : "Device lost";

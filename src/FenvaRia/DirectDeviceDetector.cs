@@ -65,16 +65,16 @@ namespace FenvaRia
             data.ActChannel = channel;
             data.ChannelManager = channelmanager;
             data.ChannelParameters = channelparameters;
-                // Cancels any previous search before a new one starts. The worker runs only when
-                // at least one detection message was gathered; otherwise this returns false.
-                StopDetect();
+            // Cancels any previous search before a new one starts. The worker runs only when
+            // at least one detection message was gathered; otherwise this returns false.
+            StopDetect();
             _actplugins = plugins;
             if (GetDetectMessages(channel, channelparameters, plugins, deviceType) > 0)
             {
                 _actdetectparameters = channelparameters;
                 _detectworker = new BackgroundWorker();
                 _detectworker.WorkerSupportsCancellation = true;
-                _detectworker.DoWork += new DoWorkEventHandler(DetectCycle);
+                _detectworker.DoWork += DetectCycle;
                 _detectworker.RunWorkerAsync(data);
                 return true;
             }
@@ -184,14 +184,14 @@ namespace FenvaRia
             {
                 wdcycle++;
                 Thread.Sleep(450);
-                if (wdcycle > 5)// only for timed dection to avoid endless loop..
+                if (wdcycle > 5)// only for timed detection to avoid endless loop..
                 {
                     return;
                 }
             }
 
-            /// cyclic search part
-            while ((_actconnection != null) && !(sender as BackgroundWorker).CancellationPending)
+            // cyclic search part
+            while (_actconnection != null && !(sender as BackgroundWorker).CancellationPending)
             {
                 // Each cycle reports, waits 400 ms and polls. A failed poll waits another 400 ms
                 // and switches the serial baud rate, so a serial search alternates rates on every
@@ -221,7 +221,7 @@ namespace FenvaRia
                 {
                     StopDetect();
                     ProgMain.MainData.StartPlugin(plugin, null);
-                    plugin.GetDetectMessage(CommunicationChannels.NMSTCP, _actconnection.GetConnectionParameters(), out List<IDetectMessage> detectors);
+                    plugin.GetDetectMessage(CommunicationChannels.NMSTCP, _actconnection.GetConnectionParameters(), out _);
                     return true;
                 }
             }
@@ -239,9 +239,7 @@ namespace FenvaRia
                             }
                             break;
                         case DetectMessageType.EXECUTEABLE:
-                            if (detectmessage.ExecuteMessage(_actdetectparameters, _actconnection))
-                            {
-                            }
+                            detectmessage.ExecuteMessage(_actdetectparameters, _actconnection);
                             break;
                     }
                 }
@@ -279,9 +277,9 @@ namespace FenvaRia
         /// </summary>
         protected IPlugin GetPlugin(Dictionary<string, string> connectionParameters, CommunicationChannels currentChannel)
         {
-            if (connectionParameters.ContainsKey("DEVICEDATA"))
+            if (connectionParameters.ContainsKey(ProgMain.CLISwitches.DeviceDescription))
             {
-                string name = connectionParameters["DEVICEDATA"];
+                string name = connectionParameters[ProgMain.CLISwitches.DeviceDescription];
                 string description = name?.Split(':')[0];
                 IPlugin plugin = _actplugins.Where((x) => x != null &&  x.GetSupportedDevices().Where((y) =>  y.DeviceName.Contains(description) && y.SupportedChannels.Contains(currentChannel)).FirstOrDefault() != null).FirstOrDefault();
                 return plugin;
