@@ -12,6 +12,7 @@ namespace FenvaRia
 
     using IXVEFENPluginInterfaces;
     using IXVEFENCommunicationInterfaces;
+    using IXVEFENCommunicationInterfaces.TCPChannel;
     using CommonHelpers;
 
 
@@ -146,11 +147,11 @@ namespace FenvaRia
             _detectcycles = 0;
             if (SelectedLanguage == (int)Language.Hungarian)
             {
-                var static_text = Translator.GetDisplayNameFromMainModuleDictionary("StateInit", Language.Hungarian);
-                _detectstate = !String.IsNullOrEmpty(static_text) ? static_text : "Idle";
+                var static_text = Translator.GetDisplayNameFromMainModuleDictionary(nameof(DirectDeviceDetector.StateInit), Language.Hungarian);
+                _detectstate = !String.IsNullOrEmpty(static_text) ? static_text : DirectDeviceDetector.StateInit;
             }
             else
-                _detectstate = "Idle";
+                _detectstate = DirectDeviceDetector.StateInit;
             
         }
 
@@ -277,14 +278,14 @@ namespace FenvaRia
         {
             if (this._supportDic.ContainsKey(selectedIndex))
             {
-                var supportedList1 = this._supportDic[selectedIndex].SupportedChannels;
+                var supportedChannels = this._supportDic[selectedIndex].SupportedChannels;
                 //channelmasks:Serial,modem,TCPIP,UDP,SNMPv2,SNMPv3
-                this.ChannelMask[0] = supportedList1.Contains(CommunicationChannels.SERIAL);
-                this.ChannelMask[1] = supportedList1.Contains(CommunicationChannels.MODEM);
-                this.ChannelMask[2] = supportedList1.Contains(CommunicationChannels.NMSTCP);
-                this.ChannelMask[3] = supportedList1.Contains(CommunicationChannels.UDP);
-                this.ChannelMask[4] = supportedList1.Contains(CommunicationChannels.SNMPV2);
-                this.ChannelMask[5] = supportedList1.Contains(CommunicationChannels.SNMPV3);
+                this.ChannelMask[0] = supportedChannels.Contains(CommunicationChannels.SERIAL);
+                this.ChannelMask[1] = supportedChannels.Contains(CommunicationChannels.MODEM);
+                this.ChannelMask[2] = supportedChannels.Contains(CommunicationChannels.NMSTCP);
+                this.ChannelMask[3] = supportedChannels.Contains(CommunicationChannels.UDP);
+                this.ChannelMask[4] = supportedChannels.Contains(CommunicationChannels.SNMPV2);
+                this.ChannelMask[5] = supportedChannels.Contains(CommunicationChannels.SNMPV3);
             }
             else
             {
@@ -847,7 +848,7 @@ namespace FenvaRia
             var x = this._serialportdata.PortList.Values.ToList();
         }
 
-        public IXVEFENCommunicationInterfaces.CommunicationChannels GetChannelSettings(int pageindex, out Dictionary<string, string> channelsettings)
+        public CommunicationChannels GetChannelSettings(int pageindex, out Dictionary<string, string> channelsettings)
         {
             channelsettings = new Dictionary<string, string>();
             IPAddress ip;
@@ -895,7 +896,7 @@ namespace FenvaRia
                         channelsettings.Add("PORT", ChannelSerial.SerialLocalDefaultSNMPUDPPort.ToString());
                         channelsettings.Add("READCOMMUNITY", PasswordOne);
                         channelsettings.Add("WRITECOMMUNITY", PasswordTwo);
-                        channelsettings.Add("SNMPVERSION", ((int)4).ToString());
+                        channelsettings.Add("SNMPVERSION", 4.ToString());
                     }
                     else
                     {
@@ -907,16 +908,16 @@ namespace FenvaRia
 
                         channelsettings.Add("SNMPPRIV", PasswordTwo);
                         channelsettings.Add("SNMPAUTH", PasswordOne);
-                        channelsettings.Add("SNMPVERSION", ((int)5).ToString());
+                        channelsettings.Add("SNMPVERSION", 5.ToString());
                         // This clamps into the list range. A negative index becomes 0, and an
                         // index at or past Count becomes Count-1. With one entry, both -1 and 3
                         // map to 0. The rule needs AuthModes and PrivModes to hold at least one
                         // entry, otherwise Count-1 is -1. An unknown protocol name from
                         // ProcessConnectionArgs reaches this point as -1.
-                        authIndex = (this._selectedauthmode) > -1 ? (this._selectedauthmode) : 0;
-                        authIndex = (this._selectedauthmode) < this._authmodes.Count ? authIndex : this._authmodes.Count-1;
-                        privindex = (this._selectedprivmode) > -1 ? (this._selectedprivmode) : 0;
-                        privindex = (this._selectedprivmode) < this._privmodes.Count ? privindex : this._privmodes.Count-1;
+                        authIndex = this._selectedauthmode > -1 ? this._selectedauthmode : 0;
+                        authIndex = this._selectedauthmode < this._authmodes.Count ? authIndex : this._authmodes.Count-1;
+                        privindex = this._selectedprivmode > -1 ? this._selectedprivmode : 0;
+                        privindex = this._selectedprivmode < this._privmodes.Count ? privindex : this._privmodes.Count-1;
                         channelsettings.Add("SNMPAUTHPROT", this._authmodes[authIndex]);
                         channelsettings.Add("SNMPPRIVPROT", this._privmodes[privindex]);
                         //use auth and ore priv
@@ -943,17 +944,17 @@ namespace FenvaRia
                     // host name, is passed through unchanged.
                     if (HelperClass.IpParser(TCPIPAddress, out ip))
                     {
-                        channelsettings.Add(IXVEFENCommunicationInterfaces.TCPChannel.ChannelTCPSNMP.AddressIP, ip.ToString());
+                        channelsettings.Add(ChannelTCPSNMP.AddressIP, ip.ToString());
                     }
                     else
                     {
-                        channelsettings.Add(IXVEFENCommunicationInterfaces.TCPChannel.ChannelTCPSNMP.AddressIP, TCPIPAddress);
+                        channelsettings.Add(ChannelTCPSNMP.AddressIP, TCPIPAddress);
                     }
-                    channelsettings.Add(IXVEFENCommunicationInterfaces.TCPChannel.ChannelTCPSNMP.Port, TCPPort);
+                    channelsettings.Add(ChannelTCPSNMP.Port, TCPPort);
                     channelsettings.Add("READCOMMUNITY", SNMPReadCommunity);
                     channelsettings.Add("WRITECOMMUNITY", SNMPWriteCommunity);
                     // SNMPVERSION carries the page index (7 here), not an SNMP protocol number.
-                    channelsettings.Add("SNMPVERSION", ((int)pageindex).ToString());
+                    channelsettings.Add("SNMPVERSION", pageindex.ToString());
                     channelsettings.Add("SNMPTIMEOUT", "26000");
                     return CommunicationChannels.REVERSETCPIP;
                 case 4:
@@ -968,7 +969,7 @@ namespace FenvaRia
                     channelsettings.Add("PORT", SNMPPort);
                     channelsettings.Add("READCOMMUNITY", SNMPReadCommunity);
                     channelsettings.Add("WRITECOMMUNITY", SNMPWriteCommunity);
-                    channelsettings.Add("SNMPVERSION", ((int)pageindex).ToString());
+                    channelsettings.Add("SNMPVERSION", pageindex.ToString());
                     channelsettings.Add("SNMPTIMEOUT", "4000");
                     return CommunicationChannels.SNMPV2;
                 case 5:
@@ -984,12 +985,12 @@ namespace FenvaRia
                     channelsettings.Add("SNMPUSER", UserName);
                     channelsettings.Add("SNMPPRIV", PrivKey);
                     channelsettings.Add("SNMPAUTH", AuthKey);
-                    channelsettings.Add("SNMPVERSION", ((int)pageindex).ToString());
+                    channelsettings.Add("SNMPVERSION", pageindex.ToString());
                     channelsettings.Add("SNMPTIMEOUT", "4500");
-                    authIndex = (this._selectedauthmode) > -1 ? (this._selectedauthmode) : 0;
-                    authIndex = (this._selectedauthmode) < this._authmodes.Count ? authIndex : this._authmodes.Count-1;
-                    privindex = (this._selectedprivmode) > -1 ? (this._selectedprivmode) : 0;
-                    privindex = (this._selectedprivmode) < this._privmodes.Count ? privindex : this._privmodes.Count-1;
+                    authIndex = this._selectedauthmode > -1 ? this._selectedauthmode : 0;
+                    authIndex = this._selectedauthmode < this._authmodes.Count ? authIndex : this._authmodes.Count-1;
+                    privindex = this._selectedprivmode > -1 ? this._selectedprivmode : 0;
+                    privindex = this._selectedprivmode < this._privmodes.Count ? privindex : this._privmodes.Count-1;
                     channelsettings.Add("SNMPAUTHPROT", this._authmodes[authIndex]);
                     channelsettings.Add("SNMPPRIVPROT", this._privmodes[privindex]);
                     if (UseAuth)
@@ -1014,31 +1015,31 @@ namespace FenvaRia
                     // Page 2 adds both the ChannelTCPSNMP address and port keys and the local "IP"
                     // and "PORT" keys. Those constants must differ from "IP" and "PORT", or Add
                     // throws.
-                    channelsettings.Add(IXVEFENCommunicationInterfaces.TCPChannel.ChannelTCPSNMP.TargetDeviceType, deviceType);
-                    channelsettings.Add(IXVEFENCommunicationInterfaces.TCPChannel.ChannelTCPSNMP.TargetDeviceSerial, this._nmsData.SerialNumber);
+                    channelsettings.Add(ChannelTCPSNMP.TargetDeviceType, deviceType);
+                    channelsettings.Add(ChannelTCPSNMP.TargetDeviceSerial, this._nmsData.SerialNumber);
 
                     if (HelperClass.IpParser(this.NmsData.ServerIpAddress, out ip))
                     {
-                        channelsettings.Add(IXVEFENCommunicationInterfaces.TCPChannel.ChannelTCPSNMP.AddressIP, ip.ToString());
+                        channelsettings.Add(ChannelTCPSNMP.AddressIP, ip.ToString());
                     }
                     else
                     {
-                        channelsettings.Add(IXVEFENCommunicationInterfaces.TCPChannel.ChannelTCPSNMP.AddressIP, this.NmsData.ServerIpAddress);
+                        channelsettings.Add(ChannelTCPSNMP.AddressIP, this.NmsData.ServerIpAddress);
                     }
                     channelsettings.Add("IP", "127.0.0.1");
                     channelsettings.Add("PORT", ChannelSerial.SerialLocalDefaultSNMPUDPPort.ToString());
-                    channelsettings.Add(IXVEFENCommunicationInterfaces.TCPChannel.ChannelTCPSNMP.Port, this.NmsData.Port.ToString());
+                    channelsettings.Add(ChannelTCPSNMP.Port, this.NmsData.Port.ToString());
                     channelsettings.Add("READCOMMUNITY", SNMPReadCommunity);
                     channelsettings.Add("WRITECOMMUNITY", SNMPWriteCommunity);
-                    channelsettings.Add("SNMPVERSION", ((int)4).ToString());
+                    channelsettings.Add("SNMPVERSION", 4.ToString());
                     channelsettings.Add("SNMPTIMEOUT", "16000");
                     channelsettings.Add("SNMPUSER", this.UserName);
                     channelsettings.Add("SNMPPRIV", this.PrivKey);
                     channelsettings.Add("SNMPAUTH", this.AuthKey);
-                    authIndex = (this._selectedauthmode) > -1 ? (this._selectedauthmode) : 0;
-                    authIndex = (this._selectedauthmode) < this._authmodes.Count ? authIndex : this._authmodes.Count-1;
-                    privindex = (this._selectedprivmode) > -1 ? (this._selectedprivmode) : 0;
-                    privindex = (this._selectedprivmode) < this._privmodes.Count ? privindex : this._privmodes.Count-1;
+                    authIndex = this._selectedauthmode > -1 ? this._selectedauthmode : 0;
+                    authIndex = this._selectedauthmode < this._authmodes.Count ? authIndex : this._authmodes.Count-1;
+                    privindex = this._selectedprivmode > -1 ? this._selectedprivmode : 0;
+                    privindex = this._selectedprivmode < this._privmodes.Count ? privindex : this._privmodes.Count-1;
                     channelsettings.Add("SNMPAUTHPROT", this._authmodes[authIndex]);
                     channelsettings.Add("SNMPPRIVPROT", this._privmodes[privindex]);
                     if (this.UseAuth)
@@ -1073,7 +1074,7 @@ namespace FenvaRia
             if (!String.IsNullOrEmpty(phoneNumber) && phoneNumber.Length > 4)
             {
                 string number = phoneNumber.Trim();
-                string remarks = (remark??String.Empty);
+                string remarks = remark ?? String.Empty;
                 string dupEntry = String.Empty;
                 // if a new number is added, the history is ordered by the date it was added,
                 // while existing numbers are overwritten
@@ -1112,7 +1113,7 @@ namespace FenvaRia
         {
             try
             {
-                //pass phrase history                                
+                //phone history                                
                 var phoneHistory = Properties.Settings.Default.PhoneHistory;
                 if (phoneHistory != null)
                 {
@@ -1138,7 +1139,7 @@ namespace FenvaRia
                 this.SelectedAuthMode = Properties.Settings.Default.AuIndex;
                 this.SelectedPrivMode = Properties.Settings.Default.PvIndex;
                 this.SNMPIPAddress = Properties.Settings.Default.SNMPv3IP;
-                this.UseAuth = Properties.Settings.Default.IsAuth; ;
+                this.UseAuth = Properties.Settings.Default.IsAuth;
                 this.UsePriv = Properties.Settings.Default.IsPriv;
                 this.SNMPPort = Properties.Settings.Default.SNMPv3Port;
                 this.SNMPReadCommunity = Properties.Settings.Default.SNMPv2ReadCommunity;
@@ -1254,11 +1255,11 @@ namespace FenvaRia
                 Properties.Settings.Default.BaudRateIndex = this.SelectedBaudrateIndex;
                 Properties.Settings.Default.Language = this.SelectedLanguage;
                 Properties.Settings.Default.RefreshOnRequest = RefreshOnRequest;
-                var passphrases = new System.Collections.Specialized.StringCollection();
+                var phoneHistory = new System.Collections.Specialized.StringCollection();
                 // The history is stored in its current display order. Entries still queued by
                 // AddPhoneHistoryEntry are not yet part of it.
-                passphrases.AddRange(this._phoneHistory.ToArray());
-                Properties.Settings.Default.PhoneHistory = passphrases;
+                phoneHistory.AddRange(this._phoneHistory.ToArray());
+                Properties.Settings.Default.PhoneHistory = phoneHistory;
                 Properties.Settings.Default.Save();
                 return true;
             }
@@ -1269,7 +1270,7 @@ namespace FenvaRia
             
         }
         /*
-         * Abs the MainModul just has one list of supported Devices we have to consolidate
+         * As the MainModul has just one list of supported Devices we have to consolidate
          * the Device(s) names into one list to fill the Target Device selection.
          * (if more than one device supports SAMPO protocol we have to manage the names that there new only one in the sorted list)
          */
@@ -1364,7 +1365,7 @@ namespace FenvaRia
                 var settingKey = settingPair[0];
                 switch (settingKey)
                 {
-                    case "DEVICEDATA":
+                    case ProgMain.CLISwitches.DeviceDescription:
                         if (settingPair.Length > 1)
                         {
                             // The expected form is "DEVICEDATA=TYPE:SERIAL". An unknown TYPE
@@ -1379,13 +1380,13 @@ namespace FenvaRia
                             this.NmsData.SelectedIndex = searchindex >= 0 ? searchindex : 0;
                         }
                         break;
-                    case "PAGE_ID":
+                    case ProgMain.CLISwitches.StartPage:
                     {
-                        int ip;
+                        int pageId;
                         // An unparseable page id selects page 0.
-                        int.TryParse(settingPair[1], out ip);
-                        this.SelectedModeIndex = ip;
-                            break;
+                        int.TryParse(settingPair[1], out pageId);
+                        this.SelectedModeIndex = pageId;
+                        break;
                     }
                     case "MODEMPHONENUMBER":
                     {
@@ -1401,7 +1402,7 @@ namespace FenvaRia
                     }
                     case "SERIALBAUDRATE":
                     {
-                        //Serial browte
+                        //Serial baud rate
                         this.SelectedBaudrateIndex = this.AvailableBaudRates.IndexOf(settingPair[1]) < 0 ? 0 : this.AvailableBaudRates.IndexOf(settingPair[1]);
                         break;
                     }
@@ -1490,7 +1491,7 @@ namespace FenvaRia
                         this.SelectedPrivMode = this._privmodes.IndexOf(settingPair[1]);
                         break;
                     }
-                    case "REFONREQ":
+                    case ProgMain.CLISwitches.RefreshOnRequest:
                     {
                         bool refonreq = false;
                         // bool.TryParse accepts "true" or "false" in any case. Anything else
