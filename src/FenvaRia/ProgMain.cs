@@ -20,12 +20,12 @@ namespace FenvaRia
         {
             public const String RefreshOnRequest = "REFONREQ";
 
-            public const String _recoverySwitch = "RECOVERY";
-            public const String _documentModeSwitch = "USER_SCREENSHOT";
-            public const String _compensationModeSwitch = "CALIBRATION";
-            public const String _configSwitch = "CONFIG";
-            public const String _ipRestoreSwitch = "IPRESTORE";
-            public const String _bridgeTarget = "FIRSTMESSAGE";
+            public const String RecoverySwitch = "RECOVERY";
+            public const String DocumentModeSwitch = "USER_SCREENSHOT";
+            public const String CompensationModeSwitch = "CALIBRATION";
+            public const String ConfigSwitch = "CONFIG";
+            public const String IpRestoreSwitch = "IPRESTORE";
+            public const String BridgeTarget = "FIRSTMESSAGE";
             public const String DeviceDescription = "DEVICEDATA";
             public const String StartPage = "PAGE_ID";
             public const String SecurityTab = "SECURITYTAB";
@@ -58,17 +58,17 @@ namespace FenvaRia
                 // several switches.
                 foreach (String a in args)
                 {
-                    if (a.ToUpper().Contains(CLISwitches._recoverySwitch))
+                    if (a.ToUpper().Contains(CLISwitches.RecoverySwitch))
                     {
                         _maindata.DataVisual.RecoveryMode = Visibility.Visible;
                     }
 
-                    if (a.ToUpper().Contains(CLISwitches._ipRestoreSwitch))
+                    if (a.ToUpper().Contains(CLISwitches.IpRestoreSwitch))
                     {
                         _maindata.DataVisual.ForceIp = Visibility.Visible;
                     }
 
-                    if (a.ToUpper().Contains(CLISwitches._documentModeSwitch))
+                    if (a.ToUpper().Contains(CLISwitches.DocumentModeSwitch))
                     {
 
                         // The key is the whole upper-cased argument, not just the switch name.
@@ -76,13 +76,13 @@ namespace FenvaRia
 
                     }
 
-                    if (a.ToUpper().Contains(CLISwitches._configSwitch))
+                    if (a.ToUpper().Contains(CLISwitches.ConfigSwitch))
                     {
                         _maindata.DataVisual.AddCliParameter(a.ToUpper(), "");
                         _maindata.DataVisual.ProcessArgConfig(a);
                     }
 
-                    if (a.ToUpper().Contains(CLISwitches._compensationModeSwitch))
+                    if (a.ToUpper().Contains(CLISwitches.CompensationModeSwitch))
                     {
 
                         _maindata.DataVisual.AddCliParameter(a.ToUpper(), "");
@@ -96,14 +96,14 @@ namespace FenvaRia
 
                     }
 
-                    if (a.ToUpper().Contains(CLISwitches._bridgeTarget))
+                    if (a.ToUpper().Contains(CLISwitches.BridgeTarget))
                     {
                         // The value is cut from the original, not upper-cased argument.
                         // "FIRSTMESSAGE_abc" gives "abc", and "FIRSTMESSAGE_a_b" gives only "a".
                         var f = a.Split('_');
                         if (f.Length > 1)
                         {
-                            _maindata.DataVisual.AddCliParameter(CLISwitches._bridgeTarget, f?[1] ?? "");
+                            _maindata.DataVisual.AddCliParameter(CLISwitches.BridgeTarget, f[1]);
                         }
                     }
 
@@ -113,7 +113,7 @@ namespace FenvaRia
                         var f = a.Split('=');
                         if (f.Length > 1)
                         {
-                            _maindata.DataVisual.AddCliParameter(CLISwitches.DeviceDescription, f?[1] ?? "");
+                            _maindata.DataVisual.AddCliParameter(CLISwitches.DeviceDescription, f[1]);
                         }
                     }
 
@@ -136,7 +136,7 @@ namespace FenvaRia
 
                 // DotNetInfo is only set when args is not null.
                 CommonHelpers.HelperClass.IsDotNetOk(out string version);
-                if (_maindata.DataVisual.SelectedLanguage == 1 )
+                if (_maindata.DataVisual.SelectedLanguage == (int)Language.Hungarian)
                 {
                     var dicttext = _maindata.DataVisual.Translator.GetDisplayNameFromMainModuleDictionary("DotNet", Language.Hungarian);
                     // Falls back to the English format when the Hungarian dictionary has no

@@ -65,20 +65,19 @@ namespace FenvaRia
         private void Connect_Click(object sender, EventArgs e)
         {
             StPanel.Focus();
-            int i = (sender as UC_ConnectionSelector).TabSelectedIndex;
+            int tabIndex = (sender as UC_ConnectionSelector).TabSelectedIndex;
 
             // Dumps the selected connection parameters into the debug log only while a debugger is
             // attached.
             if (Debugger.IsAttached) //Just for debug
             {
-                var parameters = _dm.GetSelectedConnectionParameters((CommunicationChannels)i);
-                List<String> pp = parameters.Values.ToList();
-                foreach (var p in pp)
+                var parameters = _dm.GetSelectedConnectionParameters((CommunicationChannels)tabIndex);
+                foreach (var p in parameters.Values)
                 {
                     _dm.DataVisual.DebugLog += p + Environment.NewLine;
                 }
             }
-            _dm.StartDetect((CommunicationChannels)i); //Connect or Disconnect
+            _dm.StartDetect((CommunicationChannels)tabIndex); //Connect or Disconnect
 
         }
         protected override void OnClosing(CancelEventArgs e)
@@ -89,8 +88,8 @@ namespace FenvaRia
             {
 
                 MessageBoxResult result = MessageBoxResult.Yes;
-                // Language 1 is Hungarian, as ProgMain uses it; any other value gets English text.
-                String warningtext = _dm.DataVisual.SelectedLanguage == 1 ? "Figyelmeztetés" : "Warning";
+                // Hungarian gets Hungarian text, as in ProgMain; any other language gets English.
+                String warningtext = _dm.DataVisual.SelectedLanguage == (int)IXVEFENPluginInterfaces.Language.Hungarian ? "Figyelmeztetés" : "Warning";
 
                 String message = "";
 
@@ -100,7 +99,7 @@ namespace FenvaRia
                     message += error.Item2 + Environment.NewLine + Environment.NewLine;
                 }
 
-                message += _dm.DataVisual.SelectedLanguage == 1 ? " Biztos ki akar lépni?" : " Are you sure you want to quit?"; 
+                message += _dm.DataVisual.SelectedLanguage == (int)IXVEFENPluginInterfaces.Language.Hungarian ? " Biztos ki akar lépni?" : " Are you sure you want to quit?"; 
                 result = MessageBox.Show(message, warningtext, MessageBoxButton.YesNo, MessageBoxImage.Warning);
                 // Only an explicit Yes lets the window close; No cancels it.
                 if (result != MessageBoxResult.Yes)
