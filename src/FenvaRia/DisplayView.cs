@@ -8,10 +8,10 @@ namespace FenvaRia
     /// once, in IniFields, and the properties below only read it, so callers always get the same
     /// CommandField instances.
     /// </summary>
-    public class DisplayView : IXVEFENPluginInterfaces.ITranslatable
+    public class DisplayView : ITranslatable
     {
-        IXVEFENPluginInterfaces.Language _currentlanguage;
-        IXVEFENPluginInterfaces.TranslateText _translate;
+        Language _currentlanguage;
+        TranslateText _translate;
         /// <summary>
         /// Only fields added to this list in IniFields are translated. A field that is created but
         /// never added keeps its English default text in every language.
@@ -108,10 +108,10 @@ namespace FenvaRia
         /// </summary>
         public void ApplyTransation()
         {
-            foreach (CommandField ActField in _fieldList)
+            foreach (CommandField field in _fieldList)
             {
-                string TranslationResult = Translate(ActField.NameID, CurrentLanguage);  //Check if translation is actual                
-                ActField.DisplayName = string.IsNullOrEmpty(TranslationResult) ? ActField.DisplayName : TranslationResult;
+                string translation = Translate(field.NameID, CurrentLanguage);  //Check if translation is actual                
+                field.DisplayName = string.IsNullOrEmpty(translation) ? field.DisplayName : translation;
             }
         }
         #endregion

@@ -108,10 +108,10 @@ namespace FenvaRia
         {
             List<int> results = new List<int>();
             // This sequence is lazy, so it is enumerated again by the second loop.
-            var subModules = _availableplugins.Where(x => x is ISubModule);
+            var subModules = _availableplugins.OfType<ISubModule>();
             foreach (var module in subModules)
             {
-                results.Add(((ISubModule)module).GetCompatibility(parameters));
+                results.Add(module.GetCompatibility(parameters));
             }
 
             // Max throws on an empty list, so at least one loaded plugin must implement
@@ -123,9 +123,9 @@ namespace FenvaRia
                 // same parameters. On a tie, the module loaded earlier wins.
                 foreach (var module in subModules)
                 {
-                    if (((ISubModule)module).GetCompatibility(parameters) == max)
+                    if (module.GetCompatibility(parameters) == max)
                     {
-                        return ((ISubModule)module);
+                        return module;
                     }
 
                 }

@@ -1,11 +1,9 @@
 using CommonHelpers;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using IXVEFENCommunicationInterfaces.SNMPChannel;
 namespace FenvaRia
 {
-    using System.Collections.Generic;
-    using IXVEFENCommunicationInterfaces.SNMPChannel;
-    using CommonHelpers;
     /// <summary>
     /// One display row for an SNMPv3 user. The text properties are filled once in the constructor,
     /// from the user's parameter dictionary, by parameter number.
@@ -192,12 +190,11 @@ namespace FenvaRia
         /// Users is appended to and never cleared, so a second call lists every user twice. Users
         /// with UserValid false are added too. A null list throws NullReferenceException.
         /// </summary>
-        public void FillUsers(List<IXVEFENCommunicationInterfaces.SNMPChannel.SNMPv3User> users)
+        public void FillUsers(List<SNMPv3User> users)
         {
-            foreach (var ActUser in users)
+            foreach (var user in users)
             {
-                DisplaySNMPUser NewUser = new DisplaySNMPUser(ActUser);
-                Users.Add(NewUser);
+                Users.Add(new DisplaySNMPUser(user));
             }
         }
     }

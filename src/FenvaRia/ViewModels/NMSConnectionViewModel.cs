@@ -19,7 +19,7 @@ namespace FenvaRia.ViewModels
         protected List<CommandField> _fieldList;
 
         private int _port;
-        private string _serverIpAddres;
+        private string _serverIpAddress;
         private string _serialNumber;
         private int _selectedIndex;
         private Language _currentlanguage;
@@ -75,10 +75,10 @@ namespace FenvaRia.ViewModels
         }
         public string ServerIpAddress 
         { 
-            get => _serverIpAddres; 
+            get => _serverIpAddress; 
             set
             {
-                _serverIpAddres = value;
+                _serverIpAddress = value;
                 OnPropertyChanged(nameof(ServerIpAddress));
             }
         }
